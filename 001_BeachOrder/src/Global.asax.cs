@@ -1,0 +1,50 @@
+using RalraVex.Service.UserRepository;
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.Http;
+using System.Web.Mvc;
+using System.Web.Optimization;
+using System.Web.Routing;
+using System.Web.UI;
+
+namespace BeachOrder
+{
+    public class MvcApplication : System.Web.HttpApplication
+    {
+        protected void Application_Start()
+        {
+            AreaRegistration.RegisterAllAreas();
+            GlobalConfiguration.Configure(App_Start.WebApiConfig.Register);
+            RouteConfig.RegisterRoutes(RouteTable.Routes);
+            App_Start.BundleConfig.RegisterBundles(BundleTable.Bundles);
+        }
+
+        protected void Application_BeginRequest()
+        {
+
+        }
+
+        protected void Application_Error(object sender, EventArgs e)
+        {
+            Exception exc = Server.GetLastError();
+
+            Response.Clear();
+            string path = Request.Url.AbsoluteUri;
+            var hrException = exc as HttpException;
+            Server.ClearError();
+
+            if (hrException != null)
+            {
+                if (path.ToLower().Contains("menu"))
+                {
+                    Response.Redirect("Menu");
+                }
+                else
+                {
+                    Response.Redirect("/");
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Runtime.Caching;
+
+namespace BeachOrder.Helpers
+{
+    public static class CacheHelper
+    {
+        public static void SaveToMemory(string key, object value, int day)
+        {
+            DateTimeOffset policy = DateTimeOffset.Now;
+            policy = policy.AddDays(day);
+            MemoryCache.Default.Add(key, value, policy);
+        }
+
+        public static object ReadFromMemory(string key)
+        {
+            return MemoryCache.Default.Get(key);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BeachOrder.Models
+{
+    public enum Lisans
+    {
+        Lisansli = 1,
+        Lisanssiz = 0
+    }
+}
