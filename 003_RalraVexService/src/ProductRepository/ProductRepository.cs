@@ -11,6 +11,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Cryptography;
 using System.Xml;
+using STOK = RalraVex.Data.Model.STOK;
 
 namespace RalraVex.Service.ProductRepository
 {

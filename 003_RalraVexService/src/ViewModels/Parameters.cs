@@ -3,7 +3,7 @@ namespace RalraVex.Service.ViewModels
     public class Parameters
     {
         /// <summary>
-        /// Serialized modes follow enum order: otel is 0, restoran 1, uye 2, so reordering members
+        /// Serialized modes follow enum order: otel is 0, restoran 1, uye 2, bar 3, so reordering members
         /// changes stored or sent numeric values.
         /// </summary>
         public modlar Mode { get; set; }
@@ -19,7 +19,8 @@ namespace RalraVex.Service.ViewModels
         {
             otel,
             restoran,
-            uye
+            uye,
+            bar
         }
     }
 }
