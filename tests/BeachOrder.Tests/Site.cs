@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
+// The tests share one started program and its data (and SignalR's connection count): one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BeachOrder.Tests
 {
     /// <summary>The started program, at the port run/settings.sh gives.</summary>
