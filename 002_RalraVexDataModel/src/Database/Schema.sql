@@ -71,3 +71,128 @@ CREATE FUNCTION mpos_odemeturleri() RETURNS TABLE (odemeturu text, odemeadi text
 CREATE FUNCTION mpos_parametreler() RETURNS TABLE (uygulamamodu integer, usesezlong text, usecart text,
     useadd text, usecallgarson text) LANGUAGE sql AS $$
     SELECT p.uygulamamodu, p.usesezlong, p.usecart, p.useadd, p.usecallgarson FROM parametreler p $$;
+
+CREATE TYPE urunekle_sonuc AS (fiscounter integer, masano text);
+CREATE TYPE hesapgoster_satir AS (fiscounter integer, tarih timestamp, fisno integer, masano text,
+    toplam double precision, stoplam double precision, asaati timestamp, urunid integer, urunadi text,
+    adet double precision, birimfiyat double precision, aciklama text, yazcount integer, h integer, sezlong boolean,
+    dovizkodu text, odenen double precision);
+
+-- Adds a line to the table's open bill, opening the bill first when the table has none.
+CREATE FUNCTION mpos_urunekle(depkodu text, masano text, urunid integer, adet double precision,
+    fiyat double precision, dovizkodu text, ozellik text, garsonid integer, sezlongdurum boolean, kisino integer)
+    RETURNS SETOF urunekle_sonuc LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE f integer := acik_adisyon($1, $2);
+BEGIN
+    IF f IS NULL THEN
+        INSERT INTO adisyon (fisno, depkodu, masano, garsonid)
+        VALUES ((SELECT coalesce(max(fisno), 0) + 1 FROM adisyon), $1, $2, $8) RETURNING fiscounter INTO f;
+    END IF;
+    INSERT INTO adisyonsatir (fiscounter, stokid, aciklama, adet, birimfiyat, tutar, dovizkodu, garsonkodu, h, sezlong)
+    VALUES (f, $3, $7, $4, $5, $4 * $5, $6, (SELECT g.gkodu FROM garson g WHERE g.id = $8), coalesce($10, 0),
+        coalesce($9, false));
+    RETURN QUERY SELECT f, $2;
+END $$;
+
+-- The lines of the table's open bill; the bill's totals (with and without discount) and payments on each.
+CREATE FUNCTION mpos_hesapgoster(depkodu text, masano text) RETURNS SETOF hesapgoster_satir LANGUAGE sql AS $$
+    SELECT a.fiscounter, a.tarih, a.fisno, a.masano,
+        (SELECT sum(x.tutar * (1 - coalesce(x.indoran, 0) / 100)) FROM adisyonsatir x WHERE x.fiscounter = a.fiscounter),
+        (SELECT sum(x.tutar) FROM adisyonsatir x WHERE x.fiscounter = a.fiscounter),
+        a.asaati, s.stokid, st.adi, s.adet, s.birimfiyat, coalesce(s.aciklama, ''), a.yazcount, coalesce(s.h, 0),
+        s.sezlong, coalesce(s.dovizkodu, 'TL'),
+        (SELECT coalesce(sum(o.tutar), 0) FROM odeme o WHERE o.fiscounter = a.fiscounter)
+    FROM adisyon a JOIN adisyonsatir s ON s.fiscounter = a.fiscounter LEFT JOIN stok st ON st.stokid = s.stokid
+    WHERE a.fiscounter = acik_adisyon($1, $2) ORDER BY s.counter $$;
+
+CREATE FUNCTION mpos_odemeekle(depkodu text, masano text, odemeturu text, tutar double precision, kartno text,
+    odano text) RETURNS TABLE (sonuc text) LANGUAGE plpgsql AS $$
+DECLARE f integer := acik_adisyon($1, $2);
+BEGIN
+    IF f IS NULL THEN
+        RETURN QUERY SELECT 'Açık hesap bulunamadı';
+        RETURN;
+    END IF;
+    INSERT INTO odeme (fiscounter, odemeturu, tutar, kartno, odano) VALUES (f, $3, $4, $5, $6);
+    RETURN QUERY SELECT 'Ödeme Eklendi';
+END $$;
+
+CREATE FUNCTION mpos_hesapkapat(depkodu text, masano text) RETURNS TABLE (sonuc text) LANGUAGE sql AS $$
+    UPDATE adisyon SET statu = 1 WHERE fiscounter = acik_adisyon($1, $2) RETURNING 'Hesap kapatıldı' $$;
+
+-- Counts a print of the bill; answers the bill it printed.
+CREATE FUNCTION mpos_adisyonyazdir(fiscounter integer) RETURNS TABLE (yazdirilan integer) LANGUAGE sql AS $$
+    UPDATE adisyon SET yazcount = yazcount + 1 WHERE fiscounter = $1 RETURNING fiscounter $$;
+
+-- Moves the open bill to the new table (in the new department when one is given); onto the new table's
+-- open bill when it has one.
+CREATE FUNCTION mpos_masatransfer(eskimasano text, eskimasadepkodu text, yenimasano text, yenimasadepkodu text)
+    RETURNS TABLE (fiscounter integer) LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE
+    dep text := coalesce(nullif($4, ''), $2);
+    src integer := acik_adisyon($2, $1);
+    dst integer := acik_adisyon(coalesce(nullif($4, ''), $2), $3);
+BEGIN
+    IF src IS NULL THEN
+        RAISE EXCEPTION '% numaralı masanın açık hesabı yok.', $1;
+    END IF;
+    IF dst IS NULL THEN
+        UPDATE adisyon SET depkodu = dep, masano = $3 WHERE fiscounter = src;
+        RETURN QUERY SELECT src;
+    ELSE
+        UPDATE adisyonsatir SET fiscounter = dst, ilkfiscounter = coalesce(ilkfiscounter, src) WHERE fiscounter = src;
+        UPDATE odeme SET fiscounter = dst WHERE fiscounter = src;
+        UPDATE adisyon SET statu = 1 WHERE fiscounter = src;
+        RETURN QUERY SELECT dst;
+    END IF;
+END $$;
+
+-- Moves a quantity of one product from one table's open bill to another's (table numbers alone); a bill
+-- left without lines is closed. Answers the product's lines on the new table.
+CREATE FUNCTION mpos_uruntransfer(eskimasano text, yenimasano text, stokid integer, adet double precision)
+    RETURNS SETOF adisyonsatir LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE
+    src integer := (SELECT a.fiscounter FROM adisyon a WHERE a.masano = $1 AND a.statu = 0 ORDER BY a.fiscounter LIMIT 1);
+    dst integer := (SELECT a.fiscounter FROM adisyon a WHERE a.masano = $2 AND a.statu = 0 ORDER BY a.fiscounter LIMIT 1);
+    kalan double precision := $4;
+    line adisyonsatir;
+BEGIN
+    IF src IS NULL THEN
+        RAISE EXCEPTION '% numaralı masanın açık hesabı yok.', $1;
+    END IF;
+    IF dst IS NULL THEN
+        INSERT INTO adisyon (fisno, depkodu, masano, garsonid)
+        SELECT (SELECT coalesce(max(fisno), 0) + 1 FROM adisyon), a.depkodu, $2, a.garsonid FROM adisyon a
+        WHERE a.fiscounter = src RETURNING fiscounter INTO dst;
+    END IF;
+    FOR line IN SELECT * FROM adisyonsatir s WHERE s.fiscounter = src AND s.stokid = $3 ORDER BY s.counter LOOP
+        EXIT WHEN kalan <= 0;
+        IF line.adet <= kalan THEN
+            UPDATE adisyonsatir SET fiscounter = dst, ilkfiscounter = coalesce(ilkfiscounter, src) WHERE counter = line.counter;
+            kalan := kalan - line.adet;
+        ELSE
+            UPDATE adisyonsatir SET adet = adet - kalan, tutar = (adet - kalan) * birimfiyat WHERE counter = line.counter;
+            INSERT INTO adisyonsatir (fiscounter, stokid, aciklama, adet, birimfiyat, tutar, dovizkodu, garsonkodu, h,
+                sezlong, gonderildi, ilkfiscounter)
+            VALUES (dst, line.stokid, line.aciklama, kalan, line.birimfiyat, kalan * line.birimfiyat, line.dovizkodu,
+                line.garsonkodu, line.h, line.sezlong, line.gonderildi, src);
+            kalan := 0;
+        END IF;
+    END LOOP;
+    IF NOT EXISTS (SELECT 1 FROM adisyonsatir s WHERE s.fiscounter = src) THEN
+        UPDATE adisyon SET statu = 1 WHERE fiscounter = src;
+    END IF;
+    RETURN QUERY SELECT * FROM adisyonsatir s WHERE s.fiscounter = dst AND s.stokid = $3 ORDER BY s.counter;
+END $$;
+
+-- Marks a bill line as sent to the waiter.
+CREATE FUNCTION mpos_updatenotification(satircounter integer) RETURNS TABLE (gonderilen integer) LANGUAGE sql AS $$
+    UPDATE adisyonsatir SET gonderildi = true WHERE counter = $1 RETURNING counter $$;
+
+-- 1 when the waiter may act on the table: nobody has an open bill on it, or the waiter opened it; else 0.
+CREATE FUNCTION mpos_masayetkilisi(garsonid text, masano text) RETURNS TABLE (sonuc integer) LANGUAGE sql AS $$
+    SELECT CASE WHEN bool_and(a.garsonid::text = $1) IS NOT FALSE THEN 1 ELSE 0 END
+    FROM adisyon a WHERE a.masano = $2 AND a.statu = 0 $$;
