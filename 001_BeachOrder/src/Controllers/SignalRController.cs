@@ -101,7 +101,7 @@ namespace BeachOrder.Controllers
                 {
                     try
                     {
-                        user.UpdateNotification(notificationModel);
+                        if (!user.UpdateNotification(notificationModel)) return JObject.FromObject(new Result { Error = "NOK" });
                         return JObject.FromObject(new Result { Message = "OK" });
                     }
                     catch (Exception ex)

@@ -196,3 +196,39 @@ CREATE FUNCTION mpos_updatenotification(satircounter integer) RETURNS TABLE (gon
 CREATE FUNCTION mpos_masayetkilisi(garsonid text, masano text) RETURNS TABLE (sonuc integer) LANGUAGE sql AS $$
     SELECT CASE WHEN bool_and(a.garsonid::text = $1) IS NOT FALSE THEN 1 ELSE 0 END
     FROM adisyon a WHERE a.masano = $2 AND a.statu = 0 $$;
+
+-- The department's menu as XML: GRUPLAR/GRUP (GKODU, GADI, STOKLAR/STOK with SADI, SID, F price, D currency),
+-- menu groups only, each product priced for that department.
+CREATE FUNCTION mpos_urunlist(depkodu text) RETURNS TABLE (urunler xml) LANGUAGE sql AS $$
+    SELECT xmlelement(name "GRUPLAR", xmlagg(g.grup ORDER BY g.kodu)) FROM (
+        SELECT sg.kodu, xmlelement(name "GRUP", xmlforest(sg.kodu AS "GKODU", sg.adi AS "GADI"),
+            xmlelement(name "STOKLAR", xmlagg(xmlelement(name "STOK", xmlforest(s.adi AS "SADI", s.stokid AS "SID",
+                coalesce(u.fiyat, s.sfiyat1) AS "F", s.birim AS "D")) ORDER BY s.stokid))) AS grup
+        FROM stokgrup sg JOIN stok s ON s.stokgrupid = sg.stokgrupid
+            LEFT JOIN ufiyat u ON u.stokid = s.stokid AND u.depart = $1
+        WHERE sg.turu = 'URUN' AND (s.sdepart IS NULL OR $1 = ANY (string_to_array(s.sdepart, ',')))
+        GROUP BY sg.stokgrupid, sg.kodu, sg.adi) g $$;
+
+-- Creates a product in a group; every value comes as text.
+CREATE FUNCTION mpos_urunolusturma(stokgrupid text, adi text, fiyat text, birim text, resim text, kalori text,
+    ekbilgi text) RETURNS TABLE (yeniurun integer) LANGUAGE sql AS $$
+    INSERT INTO stok (stokgrupid, adi, sfiyat, sfiyat1, birim, stokresim, kalori, ekbilgi)
+    VALUES ($1::integer, $2, nullif(replace($3, ',', '.'), '')::double precision,
+        nullif(replace($3, ',', '.'), '')::double precision, nullif($4, ''), nullif($5, ''), nullif($6, ''), nullif($7, ''))
+    RETURNING stokid $$;
+
+-- Every department with its tables, as XML.
+CREATE FUNCTION mpos_departman_masalistesi() RETURNS TABLE (departmanlar xml) LANGUAGE sql AS $$
+    SELECT xmlelement(name "DEPARTMANLAR", xmlagg(xmlelement(name "DEPARTMAN", xmlforest(d.kodu AS "KODU", d.adi AS "ADI"),
+        xmlelement(name "MASALAR", (SELECT xmlagg(xmlelement(name "MASA", xmlforest(m.masano AS "MASANO",
+            m.masagrup AS "MASAGRUP", m.sezlong AS "SEZLONG")) ORDER BY m.id) FROM masa m WHERE m.depkodu = d.kodu)))
+        ORDER BY d.kodu))
+    FROM departman d $$;
+
+-- A hotel guest by room number or by card number.
+CREATE FUNCTION mpos_bakiyegoster(odano text, kartno text) RETURNS SETOF misafir LANGUAGE sql AS $$
+    SELECT * FROM misafir m WHERE (coalesce($1, '') <> '' AND m.odano = $1) OR (coalesce($2, '') <> '' AND m.kno = $2) $$;
+
+-- Stores a SignalR connection id on the waiter, named by its id or its code.
+CREATE FUNCTION mpos_modifysignalrid(garsonkodu text, signalrid text) RETURNS TABLE (garson integer) LANGUAGE sql AS $$
+    UPDATE garson SET signalid = $2 WHERE id::text = $1 OR gkodu = $1 RETURNING id $$;
