@@ -1,6 +1,7 @@
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 
@@ -58,6 +59,12 @@ namespace BeachOrder.Hub
         {
             if (ctx == null)
                 ctx = GlobalHost.ConnectionManager.GetHubContext<Notification>();
+            using (var db = new RalraVex.Data.Model.DBEntities())
+            {
+                var connId = db.GARSON.Where(x => x.GKODU == who || x.GADI == who).Select(x => x.SIGNALID).FirstOrDefault();
+                if (!string.IsNullOrEmpty(connId))
+                    ctx.Clients.Client(connId).receiveNotification(senderName, message, garsonMsgId);
+            }
         }
 
         public void RefreshCache()
