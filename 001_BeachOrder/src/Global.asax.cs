@@ -16,6 +16,7 @@ namespace BeachOrder
         {
             AreaRegistration.RegisterAllAreas();
             GlobalConfiguration.Configure(App_Start.WebApiConfig.Register);
+            App_Start.FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
             RouteConfig.RegisterRoutes(RouteTable.Routes);
             App_Start.BundleConfig.RegisterBundles(BundleTable.Bundles);
         }

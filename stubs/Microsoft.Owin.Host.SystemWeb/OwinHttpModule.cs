@@ -1,8 +1,8 @@
 // Stand-in for Katana's System.Web host (Microsoft.Owin.Host.SystemWeb, not served by any registry here).
 // Registered as an HTTP module in Web.config, it runs the site's OWIN startup class once (the class named
 // by the appSetting owin:AppStartup, else "Startup" in the namespace named as its assembly) and serves
-// every request through that OWIN pipeline first. The pipeline's end runs the ASP.NET handler that routing
-// chose, so requests that no OWIN branch takes (all but SignalR's) go on to MVC and Web API.
+// every request through that OWIN pipeline first. The pipeline's end runs the handler that ASP.NET mapped
+// for the request, so requests that no OWIN branch takes (all but SignalR's) go on to MVC and Web API.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -30,10 +30,10 @@ namespace Microsoft.Owin.Host.SystemWeb
             {
                 if (pipeline == null) pipeline = Build();
             }
-            application.PostResolveRequestCache += (sender, e) =>
+            application.PostMapRequestHandler += (sender, e) =>
             {
                 var context = ((HttpApplication)sender).Context;
-                context.RemapHandler(new OwinHandler(context.Handler));
+                context.Handler = new OwinHandler(context.Handler);
             };
         }
 
@@ -64,7 +64,7 @@ namespace Microsoft.Owin.Host.SystemWeb
             return type ?? throw new InvalidOperationException("No OWIN startup class was found.");
         }
 
-        // The end of the pipeline: the handler that ASP.NET routing chose, or 404 when there is none.
+        // The end of the pipeline: the handler that ASP.NET mapped, or 404 when there is none.
         static Task RunAspNetHandler(IDictionary<string, object> env)
         {
             var context = (HttpContext)env[ContextKey];

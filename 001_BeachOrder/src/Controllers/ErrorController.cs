@@ -5,6 +5,7 @@ using BeachOrder.Helpers;
 
 namespace BeachOrder.Controllers
 {
+    [AllowAnonymous]
     public class ErrorController : Controller
     {
         public ActionResult License()

@@ -70,6 +70,12 @@ namespace BeachOrder.Controllers
             }
         }
 
+        // Login and AddOrder answer GET requests with Json(...).
+        protected override JsonResult Json(object data, string contentType, System.Text.Encoding contentEncoding, JsonRequestBehavior behavior)
+        {
+            return base.Json(data, contentType, contentEncoding, JsonRequestBehavior.AllowGet);
+        }
+
         [HttpGet]
         public JsonResult Login(string departmanCode, string password)
         {
@@ -194,7 +200,7 @@ namespace BeachOrder.Controllers
             try
             {
                 using (var client = new WebClient())
-                using (client.OpenRead("http://clients3.google.com/generate_204"))
+                using (client.OpenRead(System.Configuration.ConfigurationManager.AppSettings["CheckNetUrl"] ?? "http://clients3.google.com/generate_204"))
 
                     return true;
             }

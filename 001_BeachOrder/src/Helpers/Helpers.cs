@@ -104,7 +104,6 @@ namespace BeachOrder.Helpers
                                     lisansstr = rdr["Lisans"].ToSafeString();
                                     if (lisansstr == "0")
                                     {
-                                        connection.Close();
                                         result = Models.Lisans.Lisanssiz;
                                     }
                                     else
@@ -114,7 +113,6 @@ namespace BeachOrder.Helpers
                                 }
                                 catch
                                 {
-                                    connection.Close();
                                     result = Models.Lisans.Lisanssiz;
                                 }
                             }
