@@ -199,8 +199,8 @@ namespace SqlServerStandIn
                 {
                     Byte();
                     int len = Byte();
-                    p.Type = len == 8 ? NpgsqlDbType.Bigint : len == 2 ? NpgsqlDbType.Smallint : NpgsqlDbType.Integer;
-                    if (len == 1) { p.Type = NpgsqlDbType.Smallint; p.Value = (short)Byte(); }
+                    p.Type = len == 8 ? NpgsqlDbType.Bigint : len == 4 ? NpgsqlDbType.Integer : NpgsqlDbType.Smallint;
+                    if (len == 1) p.Value = (short)Byte();
                     else if (len == 2) p.Value = (short)UInt16();
                     else if (len == 4) p.Value = (int)UInt32();
                     else if (len == 8) p.Value = (long)UInt64();
