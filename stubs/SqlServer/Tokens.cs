@@ -197,9 +197,9 @@ namespace SqlServerStandIn
             {
                 case 0x26: // INTN
                 {
-                    Byte();
+                    int size = Byte();
                     int len = Byte();
-                    p.Type = len == 8 ? NpgsqlDbType.Bigint : len == 4 ? NpgsqlDbType.Integer : NpgsqlDbType.Smallint;
+                    p.Type = size == 8 ? NpgsqlDbType.Bigint : size == 4 ? NpgsqlDbType.Integer : NpgsqlDbType.Smallint;
                     if (len == 1) p.Value = (short)Byte();
                     else if (len == 2) p.Value = (short)UInt16();
                     else if (len == 4) p.Value = (int)UInt32();
