@@ -133,7 +133,7 @@ CREATE FUNCTION mpos_masatransfer(eskimasano text, eskimasadepkodu text, yenimas
 DECLARE
     dep text := coalesce(nullif($4, ''), $2);
     src integer := acik_adisyon($2, $1);
-    dst integer := acik_adisyon(coalesce(nullif($4, ''), $2), $3);
+    dst integer := acik_adisyon(dep, $3);
 BEGIN
     IF src IS NULL THEN
         RAISE EXCEPTION '% numaralı masanın açık hesabı yok.', $1;
