@@ -50,9 +50,10 @@ namespace SqlServerStandIn
                         var header = new byte[8];
                         header[0] = first[0];
                         if (!ReadExactly(header, 7, 1)) break;
-                        var body = new byte[((header[2] << 8) | header[3]) - 8];
-                        if (!ReadExactly(body, body.Length)) break;
-                        Accept(plain, header, body);
+                        var packet = new byte[(header[2] << 8) | header[3]];
+                        Buffer.BlockCopy(header, 0, packet, 0, 8);
+                        if (!ReadExactly(packet, packet.Length - 8, 8)) break;
+                        Accept(plain, packet, 8, packet.Length - 8);
                     }
                 }
             }
@@ -93,14 +94,6 @@ namespace SqlServerStandIn
             session.LastSequenceIn = sequence;
             SendSmp(session, 0x02, Array.Empty<byte>());
             Accept(session, data, 8, data.Length - 8);
-        }
-
-        void Accept(Session session, byte[] header, byte[] body)
-        {
-            var packet = new byte[8 + body.Length];
-            Buffer.BlockCopy(header, 0, packet, 0, 8);
-            Buffer.BlockCopy(body, 0, packet, 8, body.Length);
-            Accept(session, packet, 8, body.Length);
         }
 
         // Gathers the packets of one TDS message; at its last packet (status bit 1) the message is handled.
