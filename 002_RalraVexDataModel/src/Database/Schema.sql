@@ -19,7 +19,7 @@ CREATE TABLE stokgrup (stokgrupid serial PRIMARY KEY, kodu text, adi text, turu 
 CREATE TABLE stok (stokid serial PRIMARY KEY, stokgrupid integer REFERENCES stokgrup, kodu text, adi text,
     sfiyat double precision, sfiyat1 double precision, birim text, sdepart text, stokresim text, kalori text,
     hazirlik text, ekbilgi text, pisirmesure double precision, pisirmesicaklik double precision,
-    sunumsure double precision, sunumsicaklik double precision);
+    sunumsure double precision, sunumsicaklik double precision, posturu text, ggrup text);
 CREATE TABLE ufiyat (id serial PRIMARY KEY, stokid integer REFERENCES stok, depart text, fiyat double precision);
 CREATE TABLE ozellik (ozellikid serial PRIMARY KEY, adi text, fiyati double precision, stokid integer REFERENCES stok, kodu text);
 -- A bill (adisyon) is open while statu is 0 and closed at 1; its lines are adisyonsatir, its payments odeme.
@@ -192,6 +192,13 @@ END $$;
 CREATE FUNCTION mpos_updatenotification(satircounter integer) RETURNS TABLE (gonderilen integer) LANGUAGE sql AS $$
     UPDATE adisyonsatir SET gonderildi = true WHERE counter = $1 RETURNING counter $$;
 
+-- The lines of open bills that the waiter with that code ordered and that are not yet marked sent.
+CREATE FUNCTION mpos_hazirsiparisler(garsonkodu text) RETURNS TABLE (fiscounter integer, satircounter integer,
+    masano text, urun text, adet double precision, gonderildi boolean) LANGUAGE sql AS $$
+    SELECT a.fiscounter, s.counter, a.masano, st.adi, s.adet, s.gonderildi
+    FROM adisyonsatir s JOIN adisyon a ON a.fiscounter = s.fiscounter LEFT JOIN stok st ON st.stokid = s.stokid
+    WHERE s.garsonkodu = $1 AND a.statu = 0 AND NOT s.gonderildi ORDER BY s.counter $$;
+
 -- 1 when the waiter may act on the table: nobody has an open bill on it, or the waiter opened it; else 0.
 CREATE FUNCTION mpos_masayetkilisi(garsonid text, masano text) RETURNS TABLE (sonuc integer) LANGUAGE sql AS $$
     SELECT CASE WHEN bool_and(a.garsonid::text = $1) IS NOT FALSE THEN 1 ELSE 0 END
@@ -216,6 +223,19 @@ CREATE FUNCTION mpos_urunolusturma(stokgrupid text, adi text, fiyat text, birim 
     VALUES ($1::integer, $2, nullif(replace($3, ',', '.'), '')::double precision,
         nullif(replace($3, ',', '.'), '')::double precision, nullif($4, ''), nullif($5, ''), nullif($6, ''), nullif($7, ''))
     RETURNING stokid $$;
+
+-- Creates a product in a group with its price, currency, image, calories, description, departments
+-- (the comma list that the menu reads), POS type and waiter group.
+CREATE FUNCTION mpos_urunolustur(stokgrupid text, name text, fiyat double precision, parabirimi text, stokresim text,
+    kalori text, aciklama text, departman text, posturu text, ggrup text) RETURNS TABLE (yeniurun integer)
+    LANGUAGE sql AS $$
+    INSERT INTO stok (stokgrupid, adi, sfiyat, sfiyat1, birim, stokresim, kalori, ekbilgi, sdepart, posturu, ggrup)
+    VALUES ($1::integer, $2, $3, $3, nullif($4, ''), nullif($5, ''), nullif($6, ''), nullif($7, ''), nullif($8, ''),
+        nullif($9, ''), nullif($10, ''))
+    RETURNING stokid $$;
+
+CREATE FUNCTION mpos_departmanlist() RETURNS TABLE (kodu text, adi text) LANGUAGE sql AS $$
+    SELECT d.kodu, d.adi FROM departman d ORDER BY d.kodu $$;
 
 -- Every department with its tables, as XML.
 CREATE FUNCTION mpos_departman_masalistesi() RETURNS TABLE (departmanlar xml) LANGUAGE sql AS $$
