@@ -216,14 +216,6 @@ CREATE FUNCTION mpos_urunlist(depkodu text) RETURNS TABLE (urunler xml) LANGUAGE
         WHERE sg.turu = 'URUN' AND (s.sdepart IS NULL OR $1 = ANY (string_to_array(s.sdepart, ',')))
         GROUP BY sg.stokgrupid, sg.kodu, sg.adi) g $$;
 
--- Creates a product in a group; every value comes as text.
-CREATE FUNCTION mpos_urunolusturma(stokgrupid text, adi text, fiyat text, birim text, resim text, kalori text,
-    ekbilgi text) RETURNS TABLE (yeniurun integer) LANGUAGE sql AS $$
-    INSERT INTO stok (stokgrupid, adi, sfiyat, sfiyat1, birim, stokresim, kalori, ekbilgi)
-    VALUES ($1::integer, $2, nullif(replace($3, ',', '.'), '')::double precision,
-        nullif(replace($3, ',', '.'), '')::double precision, nullif($4, ''), nullif($5, ''), nullif($6, ''), nullif($7, ''))
-    RETURNING stokid $$;
-
 -- Creates a product in a group with its price, currency, image, calories, description, departments
 -- (the comma list that the menu reads), POS type and waiter group.
 CREATE FUNCTION mpos_urunolustur(stokgrupid text, name text, fiyat double precision, parabirimi text, stokresim text,
@@ -233,6 +225,12 @@ CREATE FUNCTION mpos_urunolustur(stokgrupid text, name text, fiyat double precis
     VALUES ($1::integer, $2, $3, $3, nullif($4, ''), nullif($5, ''), nullif($6, ''), nullif($7, ''), nullif($8, ''),
         nullif($9, ''), nullif($10, ''))
     RETURNING stokid $$;
+
+-- Creates a product in a group; every value comes as text.
+CREATE FUNCTION mpos_urunolusturma(stokgrupid text, adi text, fiyat text, birim text, resim text, kalori text,
+    ekbilgi text) RETURNS TABLE (yeniurun integer) LANGUAGE sql AS $$
+    SELECT * FROM mpos_urunolustur($1, $2, nullif(replace($3, ',', '.'), '')::double precision, $4, $5, $6, $7,
+        NULL, NULL, NULL) $$;
 
 CREATE FUNCTION mpos_departmanlist() RETURNS TABLE (kodu text, adi text) LANGUAGE sql AS $$
     SELECT d.kodu, d.adi FROM departman d ORDER BY d.kodu $$;
