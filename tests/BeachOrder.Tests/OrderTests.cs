@@ -62,6 +62,7 @@ namespace BeachOrder.Tests
         {
             var empty = await Http.PostAsync("api/AddOrder", new System.Net.Http.StringContent("\"\"", System.Text.Encoding.UTF8, "application/json"));
             Assert.Contains("Herhangi bir sipariş isteği bulunamadı!", await empty.Content.ReadAsStringAsync());
+            Assert.NotNull((string)(await Order("1", "P1", new { ID = 1, Quantity = 1.0, Price = 15.0 }))["Error"]); // a product without its Extras list
             Assert.Equal("DeparmanId ve Masa numarası boş olamaz!", (string)(await GetJson("api/ViewOrClose?data=", new { IsViewOrClose = "view", DepartmentId = "1" }))["Error"]);
             Assert.Equal("Tanımsız istek!", (string)(await GetJson("api/ViewOrClose?data=", new { IsViewOrClose = "print", DepartmentId = "1", DeskNo = "P1" }))["Message"]);
             Assert.Equal("NOK", (string)(await GetJson("api/ModifyNotification?counter=abc"))["Error"]);
@@ -88,6 +89,10 @@ namespace BeachOrder.Tests
             Assert.Equal(new[] { 2, 4 }, moved.Select(l => (int)l["ID"]).OrderBy(i => i).ToArray());
             Assert.False((bool)(await GetJson("api/DeskList?departmentId=1"))["Data"].Single(d => (string)d["MASANO"] == "P2")["DOLU"]);
             Assert.NotNull((string)(await GetJson("api/Transfer?From=P2&To=P1&DepNo=1"))["Error"]);
+
+            // Without a new department the table moves within its own.
+            Assert.Null((string)(await GetJson("api/Transfer?From=P3&To=P2&DepNo=1"))["Error"]);
+            Assert.Equal(2, (await GetJson("api/ViewOrClose?data=", new { IsViewOrClose = "view", DepartmentId = "1", DeskNo = "P2" }))["Data"].Count());
         }
 
         [Fact]

@@ -131,7 +131,7 @@ CREATE FUNCTION mpos_masatransfer(eskimasano text, eskimasadepkodu text, yenimas
     RETURNS TABLE (fiscounter integer) LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE
-    dep text := coalesce(nullif($4, ''), $2);
+    dep text := coalesce($4, $2);
     src integer := acik_adisyon($2, $1);
     dst integer := acik_adisyon(dep, $3);
 BEGIN

@@ -63,6 +63,7 @@ namespace RalraVex.Service.ProductRepository
             catch (Exception ex)
             {
                 con.Close();
+                throw;
             }
             finally
             {
@@ -125,7 +126,7 @@ namespace RalraVex.Service.ProductRepository
             {
                 data.ForEach(q =>
                 {
-                    q.STOK = q.STOK.Where(x => x.SDEPART == null || (string.Join(",", x.SDEPART.Split(',').ToList()).Contains(DepNo))).ToList();
+                    q.STOK = q.STOK.Where(x => x.SDEPART == null || x.SDEPART.Split(',').Contains(DepNo)).ToList();
                 });
             }
 
@@ -140,7 +141,7 @@ namespace RalraVex.Service.ProductRepository
                 var data = new List<ProductViewModel>();
                 if (db.Database.Connection.State != ConnectionState.Open)
                 {
-                    SqlConnection con = new SqlConnection();
+                    using SqlConnection con = new SqlConnection();
                     con.ConnectionString = db.Database.Connection.ConnectionString;
                     var a = new SqlCommand("MPos_HesapGoster", con);
                     a.CommandType = CommandType.StoredProcedure;
@@ -150,7 +151,7 @@ namespace RalraVex.Service.ProductRepository
                     con.Open();
                     a.ExecuteNonQuery();
 
-                    var dr = a.ExecuteReader();
+                    using var dr = a.ExecuteReader();
                     try
                     {
                         while (dr.Read())
@@ -279,7 +280,7 @@ namespace RalraVex.Service.ProductRepository
         {
             var data = db.STOKGRUP.Include(q => q.STOK).Where(x => x.TURU == "URUN").ToList();
 
-            return data.ToString();
+            return JsonConvert.SerializeObject(data.Where(x => string.IsNullOrEmpty(DepNo) || x.STOK.Any(s => s.SDEPART == null || s.SDEPART.Split(',').Contains(DepNo))).Select(x => new { x.KODU, x.ADI }));
 
 
         }
@@ -308,9 +309,9 @@ namespace RalraVex.Service.ProductRepository
 
                     if (db.Database.Connection.State != ConnectionState.Open)
                     {
-                        SqlConnection conn = new SqlConnection(); ;
+                        using SqlConnection conn = new SqlConnection(); ;
                         conn.ConnectionString = db.Database.Connection.ConnectionString;
-                        SqlCommand command = new SqlCommand(sSql, conn);
+                        using SqlCommand command = new SqlCommand(sSql, conn);
                         command.Parameters.AddWithValue("@depKodu", depNo);
                         conn.Open();
                         using (System.Xml.XmlReader reader = command.ExecuteXmlReader())
@@ -352,14 +353,14 @@ namespace RalraVex.Service.ProductRepository
             {
                 if (db.Database.Connection.State != ConnectionState.Open)
                 {
-                    SqlConnection con = new SqlConnection();
+                    using SqlConnection con = new SqlConnection();
                     con.ConnectionString = db.Database.Connection.ConnectionString;
                     var a = new SqlCommand("MPOS_MasaTransfer", con);
                     a.CommandType = CommandType.StoredProcedure;
 
                     a.Parameters.AddWithValue("@EskiMasaNo", From);
                     a.Parameters.AddWithValue("@YeniMasaNo", To);
-                    a.Parameters.AddWithValue("@YeniMasaDepKodu", YeniMasaDepKodu ?? DepNo);
+                    a.Parameters.AddWithValue("@YeniMasaDepKodu", string.IsNullOrEmpty(YeniMasaDepKodu) ? DepNo : YeniMasaDepKodu);
                     a.Parameters.AddWithValue("@EskiMasaDepKodu", DepNo);
                     con.Open();
                     a.ExecuteNonQuery();
@@ -393,7 +394,7 @@ namespace RalraVex.Service.ProductRepository
             {
                 if (db.Database.Connection.State != ConnectionState.Open)
                 {
-                    SqlConnection con = new SqlConnection();
+                    using SqlConnection con = new SqlConnection();
                     con.ConnectionString = db.Database.Connection.ConnectionString;
                     var a = new SqlCommand("MPOS_UrunTransfer", con);
                     a.CommandType = CommandType.StoredProcedure;

@@ -195,6 +195,7 @@ namespace RalraVex.Service.RestaurantRepository
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public JObject GetDepartmentsWithTables()
@@ -211,9 +212,9 @@ namespace RalraVex.Service.RestaurantRepository
                     // empty.
                     if (_db.Database.Connection.State != ConnectionState.Open)
                     {
-                        SqlConnection conn = new SqlConnection();
+                        using SqlConnection conn = new SqlConnection();
                         conn.ConnectionString = _db.Database.Connection.ConnectionString;
-                        SqlCommand cmd = new SqlCommand(proc, conn);
+                        using SqlCommand cmd = new SqlCommand(proc, conn);
                         conn.Open();
                         XmlDocument xDoc = new XmlDocument();
                         // ExecuteXmlReader requires the procedure to return XML. Read moves to the
