@@ -33,13 +33,13 @@ namespace BeachOrder
             Response.Clear();
             string path = Request.Url.AbsoluteUri;
             var hrException = exc as HttpException;
-            Server.ClearError();
 
             if (hrException != null)
             {
+                Server.ClearError();
                 if (path.ToLower().Contains("menu"))
                 {
-                    Response.Redirect("Menu");
+                    Response.Redirect("~/Menu");
                 }
                 else
                 {

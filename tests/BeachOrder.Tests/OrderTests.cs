@@ -49,12 +49,13 @@ namespace BeachOrder.Tests
         }
 
         [Fact]
-        public async Task Closing_or_paying_a_table_without_an_open_bill_is_refused()
+        public async Task Closing_paying_or_moving_products_from_a_table_without_an_open_bill_is_refused()
         {
             var close = await GetJson("api/ViewOrClose?data=", new { IsViewOrClose = "close", DepartmentId = "2", DeskNo = "R2", PaymentInfo = new object[0] });
             Assert.Equal("Bu masanın açık hesabı bulunamadı.", (string)close["Message"]);
             var payment = await GetJson("api/AddPayment?depno=2&masaNo=R2&paymentListModel=", new[] { new { Price = 10.0, SubType = "Nakit" } });
             Assert.NotNull((string)payment["Data"][0]["Error"]);
+            Assert.Contains("açık hesabı yok", (string)(await GetJson("api/UrunTransfer?From=R2&To=R3&ProductId=3&Quantity=1&DepNo=2"))["Error"]);
         }
 
         [Fact]

@@ -87,11 +87,19 @@ namespace BeachOrder.Tests
         }
 
         [Fact]
-        public async Task An_unknown_page_redirects_home()
+        public async Task An_unknown_page_redirects_home_or_under_the_menu_to_the_menu()
         {
             var response = await Http.GetAsync("Nope/Nothing");
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             Assert.Equal("/", response.Headers.Location.OriginalString);
+            Assert.Equal("/Menu", (await Http.GetAsync("Menu/a/b")).Headers.Location.OriginalString);
+        }
+
+        [Fact]
+        public async Task A_failing_page_answers_with_an_error()
+        {
+            await Licensed(async () =>
+                Assert.Equal(HttpStatusCode.InternalServerError, (await Http.GetAsync("Home/AddOrderWithQrCode?data=" + Q("{"))).StatusCode));
         }
     }
 }

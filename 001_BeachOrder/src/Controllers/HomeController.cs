@@ -62,10 +62,10 @@ namespace BeachOrder.Controllers
                     var list = rep.GetPaymentTypes();
                     return JObject.FromObject(new { datas = list });
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
 
-                    return JObject.FromObject(new { datas = "[]" });
+                    return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = ex.Message });
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace BeachOrder.Controllers
         [HttpGet]
         public JObject SendToAllClients(string senderName, string message, string garsonMsgId = "")
         {
-            if (string.IsNullOrEmpty(message) && string.IsNullOrEmpty(senderName))
+            if (string.IsNullOrEmpty(message) || string.IsNullOrEmpty(senderName))
                 return JObject.FromObject(new { status = false, message = "invalid parameters" });
 
             using (Hub.Notification hub = new Hub.Notification())
@@ -72,7 +72,7 @@ namespace BeachOrder.Controllers
         [HttpGet]
         public JObject ModifySignalR(string signalRId, string garsonId)
         {
-            if (string.IsNullOrEmpty(signalRId) && string.IsNullOrEmpty(garsonId))
+            if (string.IsNullOrEmpty(signalRId) || string.IsNullOrEmpty(garsonId))
                 return JObject.FromObject(new Result { Error = "invalid parameters" });
 
             using (RalraVex.Service.UserRepository.UserRepository user = new RalraVex.Service.UserRepository.UserRepository())

@@ -324,6 +324,7 @@ namespace BeachOrder.Controllers
                 try
                 {
                      bool result = repository.Yazdir(Id);
+                    if (!result) return JObject.FromObject(new Result { Error = "NOK" });
                     return JObject.FromObject(new Result { Message = "OK" });
                 }
                 catch (Exception)
@@ -379,7 +380,7 @@ namespace BeachOrder.Controllers
 
                 }catch (Exception ex)
                 {
-                    return JObject.FromObject(new Result { Error = ex.InnerException.Message.ToString() });
+                    return JObject.FromObject(new Result { Error = Helpers.Helpers.ToExceptionString(ex) });
                 }
                 }          
         }
@@ -395,9 +396,10 @@ namespace BeachOrder.Controllers
                     var OrderList = repository.View(DepNo, From);
                     foreach (var item in OrderList)
                     {
+                        if (!item.Quantity.HasValue) continue;
                         var quantity = int.Parse(item.Quantity.ToString());
                         var str = repository.UrunTransfer(From, To, item.ID, quantity);
-                       
+                        if (str.Error != null) return JObject.FromObject(new Result { Error = "ürün transferi sırasında hata oluştu." });
                     }
                     var viewerLst = repository.View(DepNo, From);
                     if (viewerLst.Count() == 1 && !viewerLst[0].Quantity.HasValue)
@@ -427,7 +429,7 @@ namespace BeachOrder.Controllers
                 }catch (Exception ex)
                 {
 
-                    return JObject.FromObject(new { Data = DepartmanList, Message = ex.InnerException.Message.ToString() , HasError = true });
+                    return JObject.FromObject(new { Data = DepartmanList, Message = Helpers.Helpers.ToExceptionString(ex) , HasError = true });
                 }
             }
         }
@@ -499,7 +501,7 @@ namespace BeachOrder.Controllers
                 }
                 catch (Exception ex)
                 {
-                    return JObject.FromObject(new Result { Error = ex.InnerException.ToString() });
+                    return JObject.FromObject(new Result { Error = (ex.InnerException ?? ex).ToString() });
                 }
             }
         }

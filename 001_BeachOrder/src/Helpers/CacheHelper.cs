@@ -9,7 +9,7 @@ namespace BeachOrder.Helpers
         {
             DateTimeOffset policy = DateTimeOffset.Now;
             policy = policy.AddDays(day);
-            MemoryCache.Default.Add(key, value, policy);
+            MemoryCache.Default.Set(key, value, policy);
         }
 
         public static object ReadFromMemory(string key)

@@ -32,19 +32,19 @@ namespace BeachOrder.Hub
         [Authorize]
         public override Task OnConnected()
         {
-            UserHandler.ConnectedIds.Add(Context.ConnectionId);
+            lock (UserHandler.ConnectedIds) UserHandler.ConnectedIds.Add(Context.ConnectionId);
             return base.OnConnected();
         }
 
         public override Task OnDisconnected(bool stopCalled)
         {
-            UserHandler.ConnectedIds.Remove(Context.ConnectionId);
+            lock (UserHandler.ConnectedIds) UserHandler.ConnectedIds.Remove(Context.ConnectionId);
             return base.OnDisconnected(stopCalled);
         }
 
         public int activeUserCount()
         {
-            return UserHandler.ConnectedIds.Count;
+            lock (UserHandler.ConnectedIds) return UserHandler.ConnectedIds.Count;
         }
 
         public void SendToAllClients(string senderName = "", string message = "", string garsonMsgId = "")
