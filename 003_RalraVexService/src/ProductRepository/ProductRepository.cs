@@ -126,12 +126,18 @@ namespace RalraVex.Service.ProductRepository
             {
                 data.ForEach(q =>
                 {
-                    q.STOK = q.STOK.Where(x => x.SDEPART == null || x.SDEPART.Split(',').Contains(DepNo)).ToList();
+                    q.STOK = q.STOK.Where(x => InDepartment(x, DepNo)).ToList();
                 });
             }
 
             return data.Where(x => x.STOK.Count() > 0).Select(x => new ResponseViewModel { Name = x.ADI.ToUpper(), GroupCode = x.KODU, BgColor = "#398a7d", TitleBgcolor = "#1783a7", Products = x.STOK.Select(s => new ProductViewModel { Name = s.ADI.ToUpper(), Price = s.UFIYAT.FirstOrDefault(uf => uf.DEPART == DepNo && uf.STOKID == s.STOKID)?.FIYAT ?? s.SFIYAT1, ProductCode = s.KODU, ID = s.STOKID, Extras = new List<ExtrasViewModel>(), Details = new DetailViewModel { Calori = s.KALORI, Description = s.HAZIRLIK ?? "", Name = s.ADI.ToUpper(), CookingTime = s.PISIRMESURE.ToString(), Interval = s.SUNUMSURE.ToString(), Heat = s.SUNUMSICAKLIK.ToString(), ImgPath = s.STOKRESIM } }).ToList() }).ToList();
 
+        }
+
+        // A product with no department list is sold in every department.
+        private static bool InDepartment(STOK product, string depNo)
+        {
+            return product.SDEPART == null || product.SDEPART.Split(',').Contains(depNo);
         }
 
         public List<ProductViewModel> View(string DepartmentId, string DeskNo)
@@ -280,7 +286,7 @@ namespace RalraVex.Service.ProductRepository
         {
             var data = db.STOKGRUP.Include(q => q.STOK).Where(x => x.TURU == "URUN").ToList();
 
-            return JsonConvert.SerializeObject(data.Where(x => string.IsNullOrEmpty(DepNo) || x.STOK.Any(s => s.SDEPART == null || s.SDEPART.Split(',').Contains(DepNo))).Select(x => new { x.KODU, x.ADI }));
+            return JsonConvert.SerializeObject(data.Where(x => string.IsNullOrEmpty(DepNo) || x.STOK.Any(s => InDepartment(s, DepNo))).Select(x => new { x.KODU, x.ADI }));
 
 
         }
