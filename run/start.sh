@@ -1,12 +1,12 @@
 #!/usr/bin/env bash
 # Starts the program, all on 127.0.0.1: PostgreSQL with the schema and the seed data loaded afresh, the
-# SQL Server stand-in (stubs/SqlServer), and fastcgi-mono-server4 hosting 001_BeachOrder/src behind nginx.
+# SQL Server stand-in (stubs/SqlServer), and fastcgi-mono-server4 hosting BeachOrder behind nginx.
 # Build first (run/build.sh). Stop with run/stop.sh. Ports: run/settings.sh.
 set -eu
 here=$(cd "$(dirname "$0")" && pwd); top=$(dirname "$here")
 . "$here/settings.sh"
 run="$top/.run"; mkdir -p "$run"
-webroot="$top/001_BeachOrder/src"
+webroot="$top/BeachOrder"
 
 # PostgreSQL: Debian's cluster, a fresh database each start.
 cluster=$(pg_lsclusters -h | awk 'NR==1 {print $1, $2}')
@@ -15,7 +15,7 @@ psql_admin() { runuser -u postgres -- psql -p "$BEACHORDER_PG_PORT" -qX -v ON_ER
 psql_admin -c "DROP DATABASE IF EXISTS beachorder" -c "DROP ROLE IF EXISTS beachorder" \
     -c "CREATE ROLE beachorder LOGIN PASSWORD 'beachorder'" -c "CREATE DATABASE beachorder OWNER beachorder" \
     -c "ALTER DATABASE beachorder SET search_path = dbo, public"
-for f in 002_RalraVexDataModel/src/Database/Schema.sql stubs/SqlServer/Licence.sql stubs/SqlServer/Seed.sql; do
+for f in RalraVex.Data.Model/Database/Schema.sql stubs/SqlServer/Licence.sql stubs/SqlServer/Seed.sql; do
     PGPASSWORD=beachorder psql -h 127.0.0.1 -p "$BEACHORDER_PG_PORT" -U beachorder -d beachorder -qX \
         -v ON_ERROR_STOP=1 -f "$top/$f" > /dev/null
 done
