@@ -7,7 +7,7 @@ namespace RalraVex.Service.Helpers
         public static string ToExceptionString(this Exception ex)
         {
             // Inner exception's message wins; a null exception yields "Error".
-            return ex?.InnerException?.Message.ToString() ?? ex?.Message.ToString() ?? "Error";
+            return ex?.InnerException?.Message ?? ex?.Message ?? "Error";
         }
 
         public static string ToSafeString(this object value)

@@ -34,33 +34,33 @@ namespace RalraVex.Service.ProductRepository
             {
                 if (db.Database.Connection.State != ConnectionState.Open)
                 {
-                    foreach (var i in model.Products)
+                    foreach (var product in model.Products)
                     {
                         int extraPrice = 0;
-                        foreach (var item in i.Extras)
+                        foreach (var item in product.Extras)
                         {
                             if (item.IsOk == true)
                             {
                                 extraPrice += Convert.ToInt32(item.Price);
                             }
                         }
-                        var a = new SqlCommand("MPOS_UrunEkle", con);
-                        a.CommandType = CommandType.StoredProcedure;
-                        a.Parameters.AddWithValue("@DepKodu", model.DepartmentNo);
-                        a.Parameters.AddWithValue("@MasaNo", model.DeskNo);
-                        a.Parameters.AddWithValue("@UrunId", i.ID);
-                        a.Parameters.AddWithValue("@Adet", i.Quantity);
-                        a.Parameters.AddWithValue("@Fiyat", i.Price + extraPrice);
-                        a.Parameters.AddWithValue("@DovizKodu", i.Currency ?? "TL");
-                        a.Parameters.AddWithValue("@Ozellik", GetExtras(i.Extras));
-                        a.Parameters.AddWithValue("@GarsonId", model.UserId);
-                        a.Parameters.AddWithValue("@KisiNo", i.AccNo);
-                        a.Parameters.AddWithValue("@SezlongDurum", model.Sezlong);
-                        a.ExecuteNonQuery();
+                        var cmd = new SqlCommand("MPOS_UrunEkle", con);
+                        cmd.CommandType = CommandType.StoredProcedure;
+                        cmd.Parameters.AddWithValue("@DepKodu", model.DepartmentNo);
+                        cmd.Parameters.AddWithValue("@MasaNo", model.DeskNo);
+                        cmd.Parameters.AddWithValue("@UrunId", product.ID);
+                        cmd.Parameters.AddWithValue("@Adet", product.Quantity);
+                        cmd.Parameters.AddWithValue("@Fiyat", product.Price + extraPrice);
+                        cmd.Parameters.AddWithValue("@DovizKodu", product.Currency ?? "TL");
+                        cmd.Parameters.AddWithValue("@Ozellik", GetExtras(product.Extras));
+                        cmd.Parameters.AddWithValue("@GarsonId", model.UserId);
+                        cmd.Parameters.AddWithValue("@KisiNo", product.AccNo);
+                        cmd.Parameters.AddWithValue("@SezlongDurum", model.Sezlong);
+                        cmd.ExecuteNonQuery();
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 con.Close();
                 throw;
@@ -99,9 +99,9 @@ namespace RalraVex.Service.ProductRepository
 
                     foreach (PaymentModel m in model.PaymentInfo)
                     {
-                        var asa = db.MPOS_OdemeEkle(model.DepartmentId, model.DeskNo, string.IsNullOrEmpty(m.SubType) ? "Nakit" : m.SubType, m.Price, model.cartNo, model.odaNo);
+                        db.MPOS_OdemeEkle(model.DepartmentId, model.DeskNo, string.IsNullOrEmpty(m.SubType) ? "Nakit" : m.SubType, m.Price, model.cartNo, model.odaNo);
                     }
-                    var a = db.MPOS_HesapKapat(model.DepartmentId, model.DeskNo);
+                    db.MPOS_HesapKapat(model.DepartmentId, model.DeskNo);
 
                     return model.DeskNo + " numaralı masa kapatıldı.";
                 }
@@ -149,15 +149,15 @@ namespace RalraVex.Service.ProductRepository
                 {
                     using SqlConnection con = new SqlConnection();
                     con.ConnectionString = db.Database.Connection.ConnectionString;
-                    var a = new SqlCommand("MPos_HesapGoster", con);
-                    a.CommandType = CommandType.StoredProcedure;
+                    var cmd = new SqlCommand("MPos_HesapGoster", con);
+                    cmd.CommandType = CommandType.StoredProcedure;
 
-                    a.Parameters.AddWithValue("@MasaNo", DeskNo);
-                    a.Parameters.AddWithValue("@DepKodu", DepartmentId);
+                    cmd.Parameters.AddWithValue("@MasaNo", DeskNo);
+                    cmd.Parameters.AddWithValue("@DepKodu", DepartmentId);
                     con.Open();
-                    a.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
-                    using var dr = a.ExecuteReader();
+                    using var dr = cmd.ExecuteReader();
                     try
                     {
                         while (dr.Read())
@@ -221,7 +221,7 @@ namespace RalraVex.Service.ProductRepository
             STOK data = null;
             try
             {
-                data = db.STOK.Where(x => x.STOKID == model.Id)?.FirstOrDefault();
+                data = db.STOK.Where(x => x.STOKID == model.Id).FirstOrDefault();
                 if (data != null)
                 {
                     data.STOKRESIM = model.File;
@@ -236,7 +236,7 @@ namespace RalraVex.Service.ProductRepository
                 }
                 else
                 {
-                    using (var dbStartz = new DBEntities())
+                    using (var context = new DBEntities())
                     {
                         data = new STOK()
                         {
@@ -249,18 +249,18 @@ namespace RalraVex.Service.ProductRepository
                             EKBILGI = model.Aciklama,
                         };
                         var sqlQuery = "[dbo].[MPOS_UrunOlusturma] @StokGrupId, @Adi, @Fiyat, @Birim, @Resim, @Kalori, @EkBilgi";
-                        var connectionString = dbStartz.Database.Connection.ConnectionString;
+                        var connectionString = context.Database.Connection.ConnectionString;
                         using (var connection = new SqlConnection(connectionString))
                         using (var command = new SqlCommand(sqlQuery, connection))
                         {
                             command.CommandType = CommandType.Text;
                             command.Parameters.AddWithValue("@StokGrupId", Convert.ToString(data.STOKGRUPID));
-                            command.Parameters.AddWithValue("@Adi", Convert.ToString(data.ADI));
+                            command.Parameters.AddWithValue("@Adi", data.ADI);
                             command.Parameters.AddWithValue("@Fiyat", Convert.ToString(data.SFIYAT));
-                            command.Parameters.AddWithValue("@Birim", Convert.ToString(data.BIRIM));
-                            command.Parameters.AddWithValue("@Resim", Convert.ToString(data.STOKRESIM));
-                            command.Parameters.AddWithValue("@Kalori", Convert.ToString(data.KALORI));
-                            command.Parameters.AddWithValue("@EkBilgi", Convert.ToString(data.EKBILGI));
+                            command.Parameters.AddWithValue("@Birim", data.BIRIM);
+                            command.Parameters.AddWithValue("@Resim", data.STOKRESIM);
+                            command.Parameters.AddWithValue("@Kalori", data.KALORI);
+                            command.Parameters.AddWithValue("@EkBilgi", data.EKBILGI);
                             connection.Open();
                             command.ExecuteNonQuery();
                             connection.Close();
@@ -277,7 +277,7 @@ namespace RalraVex.Service.ProductRepository
             {
                 return new Result
                 {
-                    Error = ex.Message.ToString()
+                    Error = ex.Message
                 };
             }
         }
@@ -310,17 +310,17 @@ namespace RalraVex.Service.ProductRepository
                 var obj = new JObject();
                 try
                 {
-                    System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                    XmlDocument doc = new XmlDocument();
                     string sSql = "exec [MPOS_URUNLIST] @DEPKODU=@depKodu";
 
                     if (db.Database.Connection.State != ConnectionState.Open)
                     {
-                        using SqlConnection conn = new SqlConnection(); ;
+                        using SqlConnection conn = new SqlConnection();
                         conn.ConnectionString = db.Database.Connection.ConnectionString;
                         using SqlCommand command = new SqlCommand(sSql, conn);
                         command.Parameters.AddWithValue("@depKodu", depNo);
                         conn.Open();
-                        using (System.Xml.XmlReader reader = command.ExecuteXmlReader())
+                        using (XmlReader reader = command.ExecuteXmlReader())
                         {
                             if (reader.Read())
                             {
@@ -361,15 +361,15 @@ namespace RalraVex.Service.ProductRepository
                 {
                     using SqlConnection con = new SqlConnection();
                     con.ConnectionString = db.Database.Connection.ConnectionString;
-                    var a = new SqlCommand("MPOS_MasaTransfer", con);
-                    a.CommandType = CommandType.StoredProcedure;
+                    var cmd = new SqlCommand("MPOS_MasaTransfer", con);
+                    cmd.CommandType = CommandType.StoredProcedure;
 
-                    a.Parameters.AddWithValue("@EskiMasaNo", From);
-                    a.Parameters.AddWithValue("@YeniMasaNo", To);
-                    a.Parameters.AddWithValue("@YeniMasaDepKodu", string.IsNullOrEmpty(YeniMasaDepKodu) ? DepNo : YeniMasaDepKodu);
-                    a.Parameters.AddWithValue("@EskiMasaDepKodu", DepNo);
+                    cmd.Parameters.AddWithValue("@EskiMasaNo", From);
+                    cmd.Parameters.AddWithValue("@YeniMasaNo", To);
+                    cmd.Parameters.AddWithValue("@YeniMasaDepKodu", string.IsNullOrEmpty(YeniMasaDepKodu) ? DepNo : YeniMasaDepKodu);
+                    cmd.Parameters.AddWithValue("@EskiMasaDepKodu", DepNo);
                     con.Open();
-                    a.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                     con.Close();
                     return new Result
                     {
@@ -388,7 +388,7 @@ namespace RalraVex.Service.ProductRepository
             {
                 return new Result
                 {
-                    Error = (ex.InnerException ?? ex).Message.ToString()
+                    Error = (ex.InnerException ?? ex).Message
                 };
 
             }
@@ -402,15 +402,15 @@ namespace RalraVex.Service.ProductRepository
                 {
                     using SqlConnection con = new SqlConnection();
                     con.ConnectionString = db.Database.Connection.ConnectionString;
-                    var a = new SqlCommand("MPOS_UrunTransfer", con);
-                    a.CommandType = CommandType.StoredProcedure;
+                    var cmd = new SqlCommand("MPOS_UrunTransfer", con);
+                    cmd.CommandType = CommandType.StoredProcedure;
 
-                    a.Parameters.AddWithValue("@EskiMasaNo", from);
-                    a.Parameters.AddWithValue("@YeniMasaNo", to);
-                    a.Parameters.AddWithValue("@StokId", stokId);
-                    a.Parameters.AddWithValue("@Adet", adet);
+                    cmd.Parameters.AddWithValue("@EskiMasaNo", from);
+                    cmd.Parameters.AddWithValue("@YeniMasaNo", to);
+                    cmd.Parameters.AddWithValue("@StokId", stokId);
+                    cmd.Parameters.AddWithValue("@Adet", adet);
                     con.Open();
-                    a.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                     con.Close();
                     return new Result
                     {
@@ -429,7 +429,7 @@ namespace RalraVex.Service.ProductRepository
 
         public void OnlyClose(string DepNo, string TableNo)
         {
-            var a = db.MPOS_HesapKapat(DepNo, TableNo);
+            db.MPOS_HesapKapat(DepNo, TableNo);
         }
 
         public Result AddPayment(PaymentModel model, string masano = "", string depNo = "")

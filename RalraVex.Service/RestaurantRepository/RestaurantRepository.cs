@@ -53,19 +53,18 @@ namespace RalraVex.Service.RestaurantRepository
             List<MPOS_MasaListesi_Result1> deskList = db.MPOS_MasaListesi(DepartmentId).ToList();
             // Anonymous types compare by value, so Distinct folds rows the procedure returns more
             // than once with the same four fields into one desk.
-            var d = deskList.Select(x => new
+            var desks = deskList.Select(x => new
             {
                 MASANO = x.MASANO,
                 FISCOUNTER = x.FISCOUNTER,
                 SEZLONG = x.SEZLONG,
                 SATIRSAYI = x.SATIRSAYI
-            }).Distinct();
-            var q = d.ToList();
+            }).Distinct().ToList();
             var deskViewList = new List<DeskViewModel>();
             // ID is the desk's position after de-duplication, not a database key, so it can change
             // whenever the procedure's row order changes.
             int index = 0;
-            foreach (var item in q)
+            foreach (var item in desks)
             {
                 // A desk counts as occupied only when SATIRSAYI is non-null and non-zero. A null
                 // SEZLONG is treated as false.
@@ -73,8 +72,8 @@ namespace RalraVex.Service.RestaurantRepository
                 {
                     ID = index,
                     MASANO = item.MASANO,
-                    DOLU = (item.SATIRSAYI == null || item.SATIRSAYI == 0) ? false : true,
-                    SEZLONG = (item.SEZLONG == null || item.SEZLONG == false) ? false : true,
+                    DOLU = item.SATIRSAYI != null && item.SATIRSAYI != 0,
+                    SEZLONG = item.SEZLONG == true,
                     FISCOUTER = item.FISCOUNTER
                 });
                 index++;

@@ -74,7 +74,7 @@ namespace RalraVex.Service.UserRepository
                 {
                     Name = x.ISLEMADI == "ADISYON YAZ" ? "Yazdır": x.ISLEMADI == "CEK ACMA" ? "Ekle" : x.ISLEMADI == "MASA TRANSFER" ? "Transfer" : x.ISLEMADI == "Masa BOL" ? "uTransfer" : x.ISLEMADI =="MASA BIRLESTIR" ? "Birlestir" : x.ISLEMADI == "CEK KAPAT" ? "Tahsilat" : x.ISLEMADI == "FIYAT DEGISTIR" ? "Fiyat Değiştir" : "Iptal" ,
                     RoleId = x.GGRUPID,
-                    UseRole = (x.YETKIVAR == null) ? false : (x.YETKIVAR == 1 && x.YETKIVAR != null) ? true : false
+                    UseRole = x.YETKIVAR == 1
                 }).ToList();
                 return Roles;
             }

@@ -2,6 +2,9 @@ using System.Collections.Generic;
 
 namespace RalraVex.Service.ViewModels
 {
+   /// <summary>
+   /// One product group with display colours and its products.
+   /// </summary>
    public class ResponseViewModel
     {
         public int ID { get; set; }
@@ -16,9 +19,6 @@ namespace RalraVex.Service.ViewModels
 
         public List<ProductViewModel> Products { get; set; }
 
-        /// <summary>
-        /// One product group with display colours and its products.
-        /// </summary>
         public string SDepart { get; set; }
     }
 }
