@@ -32,9 +32,9 @@ namespace BeachOrder
 
             Response.Clear();
             string path = Request.Url.AbsoluteUri;
-            var hrException = exc as HttpException;
+            var httpException = exc as HttpException;
 
-            if (hrException != null)
+            if (httpException != null)
             {
                 Server.ClearError();
                 if (path.ToLower().Contains("menu"))

@@ -35,7 +35,7 @@ namespace BeachOrder.Controllers
         {
             if (string.IsNullOrEmpty(departmentId))
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "DepartmanId null olamaz!" });
+                return JObject.FromObject(new Result { Error = "DepartmanId null olamaz!" });
             }
             using (var rep = new RestaurantRepository())
             {
@@ -48,7 +48,7 @@ namespace BeachOrder.Controllers
                 catch (Exception ex)
                 {
 
-                    return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = ex.Message });
+                    return JObject.FromObject(new Result { Error = ex.Message });
                 }
             }
         }
@@ -65,7 +65,7 @@ namespace BeachOrder.Controllers
                 catch (Exception ex)
                 {
 
-                    return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = ex.Message });
+                    return JObject.FromObject(new Result { Error = ex.Message });
                 }
             }
         }
@@ -81,7 +81,7 @@ namespace BeachOrder.Controllers
         {
             if (string.IsNullOrEmpty(departmanCode) || string.IsNullOrEmpty(password))
             {
-                return Json(new RalraVex.Service.ViewModels.Result() { Error = "Kulanıcı bilgileri boş olamaz!" });
+                return Json(new Result { Error = "Kulanıcı bilgileri boş olamaz!" });
             }
             using (var rep = new UserRepository())
             {
@@ -90,14 +90,14 @@ namespace BeachOrder.Controllers
                     var login = rep.Login(departmanCode, password);
                     if (login == null)
                     {
-                        return Json(new RalraVex.Service.ViewModels.Result() { Error = "Kullanıcı Bulunamadı" });
+                        return Json(new Result { Error = "Kullanıcı Bulunamadı" });
                     }
                     var roles = rep.GetRoles(int.Parse(login.RoleId));
                     return Json(new { value = login, roles = roles });
                 }
                 catch (Exception ex)
                 {
-                    return Json(new RalraVex.Service.ViewModels.Result() { Error = ex.Message });
+                    return Json(new Result { Error = ex.Message });
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace BeachOrder.Controllers
         {
             if (string.IsNullOrEmpty(data))
             {
-                return Json(new RalraVex.Service.ViewModels.Result() { Error = "Herhangi bir sipariş isteği bulunamadı!" });
+                return Json(new Result { Error = "Herhangi bir sipariş isteği bulunamadı!" });
             }
             if (!CheckNet())
             {
@@ -128,11 +128,11 @@ namespace BeachOrder.Controllers
                         rep.Add(item);
                         returnMessage += item.DeskNo + ",";
                     }
-                    return Json(new RalraVex.Service.ViewModels.Result() { Message = returnMessage + " numaralı masa için sipariş gönderildi." });
+                    return Json(new Result { Message = returnMessage + " numaralı masa için sipariş gönderildi." });
                 }
                 catch (Exception ex)
                 {
-                    return Json(new RalraVex.Service.ViewModels.Result() { Error = ex.Message });
+                    return Json(new Result { Error = ex.Message });
                 }
             }
         }
@@ -145,7 +145,7 @@ namespace BeachOrder.Controllers
                 SeeOrCloseModel model = JsonConvert.DeserializeObject<SeeOrCloseModel>(data);
                 if (string.IsNullOrEmpty(model.DepartmentId) || string.IsNullOrEmpty(model.DeskNo))
                 {
-                    return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "DeparmanId ve Masa numarası boş olamaz!" });
+                    return JObject.FromObject(new Result { Error = "DeparmanId ve Masa numarası boş olamaz!" });
                 }
 
                 using (var rep = new ProductRepository())
@@ -160,22 +160,22 @@ namespace BeachOrder.Controllers
                         else if (model.IsViewOrClose == "close")
                         {
                             var message = rep.Close(model);
-                            return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Message = message });
+                            return JObject.FromObject(new Result { Message = message });
                         }
                         else
                         {
-                            return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Message = "Tanımsız istek!" });
+                            return JObject.FromObject(new Result { Message = "Tanımsız istek!" });
                         }
                     }
                     catch (Exception ex)
                     {
-                        return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = ex.Message });
+                        return JObject.FromObject(new Result { Error = ex.Message });
                     }
                 }
             }
             else
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Message = "Json data boş olamaz" });
+                return JObject.FromObject(new Result { Message = "Json data boş olamaz" });
             }
 
         }
@@ -185,14 +185,14 @@ namespace BeachOrder.Controllers
 
             if (string.IsNullOrEmpty(data))
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "Error" });
+                return JObject.FromObject(new Result { Error = "Error" });
             }
             var jsonObject = JsonConvert.DeserializeObject<RequestViewModel>(data);
             if (jsonObject != null)
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Message = "OK" });
+                return JObject.FromObject(new Result { Message = "OK" });
             }
-            return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "Error" });
+            return JObject.FromObject(new Result { Error = "Error" });
         }
 
         public bool CheckNet()
@@ -226,7 +226,7 @@ namespace BeachOrder.Controllers
                         var targetPath = Path.GetFullPath(Path.Combine(uploadFolder, correctFileName));
                         if (!string.Equals(Path.GetDirectoryName(targetPath), uploadFolder.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
                         {
-                            return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "Hata Oldu." });
+                            return JObject.FromObject(new Result { Error = "Hata Oldu." });
                         }
                         uploadedFile.SaveAs(targetPath);
                         list.Add(new FileViewModel
@@ -239,12 +239,12 @@ namespace BeachOrder.Controllers
                 }
                 else
                 {
-                    return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "Hata Oldu." });
+                    return JObject.FromObject(new Result { Error = "Hata Oldu." });
                 }
             }
             catch (Exception)
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "Hata Oldu." });
+                return JObject.FromObject(new Result { Error = "Hata Oldu." });
             }
         }
 
@@ -253,7 +253,7 @@ namespace BeachOrder.Controllers
         {
             if (string.IsNullOrEmpty(data))
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "data boş olamaz" });
+                return JObject.FromObject(new Result { Error = "data boş olamaz" });
             }
             try
             {
@@ -263,17 +263,17 @@ namespace BeachOrder.Controllers
                     var add = productRep.AddDetail(model);
                     if (!string.IsNullOrEmpty(add.Error))
                     {
-                        return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "NOK" });
+                        return JObject.FromObject(new Result { Error = "NOK" });
                     }
                     else
                     {
-                        return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Message = "OK" });
+                        return JObject.FromObject(new Result { Message = "OK" });
                     }
                 }
             }
             catch (Exception)
             {
-                return JObject.FromObject(new RalraVex.Service.ViewModels.Result() { Error = "NOK" });
+                return JObject.FromObject(new Result { Error = "NOK" });
 
             }
         }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Web.Http;
+using RalraVex.Service.UserRepository;
 using RalraVex.Service.ViewModels;
 
 namespace BeachOrder.Controllers
@@ -75,7 +76,7 @@ namespace BeachOrder.Controllers
             if (string.IsNullOrEmpty(signalRId) || string.IsNullOrEmpty(garsonId))
                 return JObject.FromObject(new Result { Error = "invalid parameters" });
 
-            using (RalraVex.Service.UserRepository.UserRepository user = new RalraVex.Service.UserRepository.UserRepository())
+            using (UserRepository user = new UserRepository())
             {
                 var status = user.ModifySignalRId(signalRId, garsonId);
                 if (status)
@@ -94,10 +95,10 @@ namespace BeachOrder.Controllers
             {
                 return JObject.FromObject(new Result { Error = "invalid parameters" });
             }
-            var notificationModel = Newtonsoft.Json.JsonConvert.DeserializeObject<RalraVex.Service.ViewModels.NotificationStateModel>(model);
+            var notificationModel = Newtonsoft.Json.JsonConvert.DeserializeObject<NotificationStateModel>(model);
             if (notificationModel != null)
             {
-                using (RalraVex.Service.UserRepository.UserRepository user = new RalraVex.Service.UserRepository.UserRepository())
+                using (UserRepository user = new UserRepository())
                 {
                     try
                     {
@@ -159,13 +160,11 @@ namespace BeachOrder.Controllers
             if (string.IsNullOrEmpty(garsonId))
                 return JObject.FromObject(new { status = false, message = "SignalR Id boş olamaz" });
 
-            using (RalraVex.Service.UserRepository.UserRepository user = new RalraVex.Service.UserRepository.UserRepository())
+            using (UserRepository user = new UserRepository())
             {
                 try
                 {
-                    int _garsonId = int.Parse(garsonId);
-                    var dataValue = user.GetMessages(_garsonId);
-                    return JObject.FromObject(new { data = dataValue });
+                    return JObject.FromObject(new { data = user.GetMessages(int.Parse(garsonId)) });
                 }
                 catch (Exception ex)
                 {

@@ -111,19 +111,16 @@ namespace BeachOrder.Controllers
                 {
                     try
                     {
-                       string result = repository.CallGarson(masaNo, message);
-                        return result;
+                        return repository.CallGarson(masaNo, message);
                     }
                     catch (Exception ex)
                     {
-                        string result = Helpers.Helpers.ToExceptionString(ex);
-                        return result;
+                        return Helpers.Helpers.ToExceptionString(ex);
                     }
                 }
             else
             {
-                var result = "Garson Çağırırken Hata Oluştu!";
-                return result;
+                return "Garson Çağırırken Hata Oluştu!";
             }
         }
         [Route("api/Login")]
@@ -303,8 +300,7 @@ namespace BeachOrder.Controllers
             {
                 try
                 {
-                    int _counter = int.Parse(counter);
-                    repository.UpdateNotification(_counter);
+                    repository.UpdateNotification(int.Parse(counter));
                     return JObject.FromObject(new Result { Message = "OK" });
                 }catch (Exception)
                 {
@@ -344,8 +340,8 @@ namespace BeachOrder.Controllers
             {
                 try
                 {
-               var str =   repository.MasaTransfer(DepNo, From, To, YeniMasaDepKodu);
-                    return JObject.FromObject(str);
+                    var result = repository.MasaTransfer(DepNo, From, To, YeniMasaDepKodu);
+                    return JObject.FromObject(result);
 
                 }catch (Exception ex)
                 {
@@ -364,8 +360,8 @@ namespace BeachOrder.Controllers
                 {
                 try
                 {
-                    var str = repository.UrunTransfer(From, To, ProductId, Quantity);
-                    if (str.Error == null)
+                    var result = repository.UrunTransfer(From, To, ProductId, Quantity);
+                    if (result.Error == null)
                     {
                         var viewerLst = repository.View(DepNo, From);
                         if (viewerLst.Count() == 1 && !viewerLst[0].Quantity.HasValue)
@@ -373,7 +369,7 @@ namespace BeachOrder.Controllers
                             repository.OnlyClose(DepNo, From);
 
                         }
-                        return JObject.FromObject(str);
+                        return JObject.FromObject(result);
 
                     }
                     return JObject.FromObject(new Result { Error = "ürün transferi sırasında hata oluştu." });
@@ -398,8 +394,8 @@ namespace BeachOrder.Controllers
                     {
                         if (!item.Quantity.HasValue) continue;
                         var quantity = int.Parse(item.Quantity.ToString());
-                        var str = repository.UrunTransfer(From, To, item.ID, quantity);
-                        if (str.Error != null) return JObject.FromObject(new Result { Error = "ürün transferi sırasında hata oluştu." });
+                        var result = repository.UrunTransfer(From, To, item.ID, quantity);
+                        if (result.Error != null) return JObject.FromObject(new Result { Error = "ürün transferi sırasında hata oluştu." });
                     }
                     var viewerLst = repository.View(DepNo, From);
                     if (viewerLst.Count() == 1 && !viewerLst[0].Quantity.HasValue)
@@ -411,7 +407,7 @@ namespace BeachOrder.Controllers
                 catch (Exception ex)
                 {
 
-                    return JObject.FromObject(new Result { Error =ex.Message.ToString() });
+                    return JObject.FromObject(new Result { Error = ex.Message });
                 }
             }
         }

@@ -7,9 +7,7 @@ namespace BeachOrder.Helpers
     {
         public static void SaveToMemory(string key, object value, int day)
         {
-            DateTimeOffset policy = DateTimeOffset.Now;
-            policy = policy.AddDays(day);
-            MemoryCache.Default.Set(key, value, policy);
+            MemoryCache.Default.Set(key, value, DateTimeOffset.Now.AddDays(day));
         }
 
         public static object ReadFromMemory(string key)

@@ -16,7 +16,7 @@ namespace BeachOrder.Helpers
     {
         public static string ToExceptionString(this Exception ex)
         {
-            return ex?.InnerException?.Message.ToString() ?? ex?.Message?.ToString() ?? "Error";
+            return ex?.InnerException?.Message ?? ex?.Message ?? "Error";
         }
         public static string ToSafeString(this object value)
         {
