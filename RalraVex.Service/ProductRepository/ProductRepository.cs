@@ -60,11 +60,6 @@ namespace RalraVex.Service.ProductRepository
                     }
                 }
             }
-            catch (Exception)
-            {
-                con.Close();
-                throw;
-            }
             finally
             {
                 con.Close();
